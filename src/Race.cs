@@ -1,0 +1,8 @@
+/// <summary>
+/// Playable races.
+/// </summary>
+public enum Race
+{
+    Human,
+    Orcs,
+}
