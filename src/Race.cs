@@ -5,4 +5,5 @@ public enum Race
 {
     Human,
     Orcs,
+    Elf,
 }

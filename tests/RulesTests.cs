@@ -1,0 +1,86 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// The rules the jobs rest on, below the scenes: the grid's pathfinder and the player's values.
+/// </summary>
+public class RulesTests
+{
+    static MapGrid Grid() => new MapGrid(new Bounds2D(new Vector2(0, 0), new Vector2(200, 100)), 10);
+
+    [Fact]
+    public void PathGoesAroundAnExcludedAreaAndNotThroughAClosedWall()
+    {
+        var grid = Grid();
+        var block = new Bounds2D(new Vector2(90, 0), new Vector2(110, 80));
+        grid.ExcludeArea(block);
+
+        Assert.True(grid.Pathfinder.FindPath(new Vector2(15, 15), new Vector2(185, 15)));
+        var path = grid.Pathfinder.Path;
+        Assert.Equal(new Vector2(15, 15), path.First.Value);
+        Assert.Equal(new Vector2(185, 15), path.Last.Value);
+        Assert.DoesNotContain(path, p => block.Contains(p));
+        Assert.Contains(path, p => p.y > 80);
+        Assert.Same(path, grid.Paths.Single());
+
+        // The wall closed to the top: no path, and the paths found so far stay as they were.
+        grid.ExcludeArea(new Bounds2D(new Vector2(90, 80), new Vector2(110, 100)));
+        Assert.False(grid.Pathfinder.FindPath(new Vector2(15, 15), new Vector2(185, 15)));
+        Assert.Single(grid.Paths);
+
+        // Including the area again opens the way.
+        grid.IncludeArea(block);
+        Assert.True(grid.Pathfinder.FindPath(new Vector2(15, 15), new Vector2(185, 15)));
+    }
+
+    [Fact]
+    public void PathIsRefusedFromABlockedStartOrOutsideTheGrid()
+    {
+        var grid = Grid();
+        grid.ExcludeArea(new Bounds2D(new Vector2(0, 0), new Vector2(20, 20)));
+        Assert.False(grid.Pathfinder.FindPath(new Vector2(5, 5), new Vector2(150, 50)));
+        Assert.False(grid.Pathfinder.FindPath(new Vector2(150, 50), new Vector2(250, 50)));
+    }
+
+    [Fact]
+    public void OverlappingExcludedAreasFreeACellOnlyWhenBothAreIncluded()
+    {
+        var grid = Grid();
+        var a = new Bounds2D(new Vector2(90, 0), new Vector2(110, 100));
+        grid.ExcludeArea(a);
+        grid.ExcludeArea(a);
+        grid.IncludeArea(a);
+        Assert.False(grid.Pathfinder.FindPath(new Vector2(15, 15), new Vector2(185, 15)));
+        grid.IncludeArea(a);
+        Assert.True(grid.Pathfinder.FindPath(new Vector2(15, 15), new Vector2(185, 15)));
+    }
+
+    [Fact]
+    public void PlayerValuesRaiseTheirEvents()
+    {
+        var player = new Player();
+        int gold = 0, food = 0, level = 0, units = 0;
+        player.OnGoldChanged = v => gold = v;
+        player.OnFoodChanged = v => food = v;
+        player.OnLevelChanged = v => level = v;
+        player.OnUnitCountChanged = v => units = v;
+
+        player.Gold = 120;
+        player.Food -= 30;
+        player.Level = 2;
+        player.UnitCount++;
+
+        Assert.Equal((120, -30, 2, 1), (gold, food, level, units));
+    }
+
+    [Fact]
+    public void NextEpochsAreTheLinesOfTheNextAgeAndNoneAfterTheLast()
+    {
+        var next = Epoch.GetNextEpoches(new Epoch(Race.Orcs, 1, 1)).ToArray();
+        Assert.Equal(new[] { "Orcs/Bronze", "Orcs/Iron" }, next.Select(e => e.Path));
+        Assert.Empty(Epoch.GetNextEpoches(next[0]));
+    }
+}
