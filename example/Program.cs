@@ -13,7 +13,7 @@ using UnityEngine.UI;
 ///   move X Y        the mouse to screen pixels (X, Y), one frame
 ///   press X Y       the left button down there, held through the moves that follow
 ///   wait SECONDS    that much game time
-///   show            the scene, its active objects with their positions, texts and colours
+///   show            the scene, its active objects with their positions, texts, sprites and colours
 /// </summary>
 internal static class Program
 {
@@ -136,7 +136,12 @@ internal sealed class Host
             var text = o.GetComponent<Text>()?.text ?? o.GetComponent<TextMesh>()?.text;
             if (!string.IsNullOrEmpty(text))
                 line += $" \"{text.Replace("\n", " ").Trim()}\"";
-            var color = o.GetComponent<Image>()?.color ?? o.GetComponentInChildren<SpriteRenderer>()?.color;
+            var image = o.GetComponent<Image>();
+            var renderer = o.GetComponentInChildren<SpriteRenderer>();
+            var sprite = image != null ? image.sprite : renderer?.sprite;
+            if (sprite != null && sprite.name != o.name)
+                line += $" [{sprite.name}]";
+            var color = image != null ? image.color : renderer?.color;
             if (color.HasValue && color.Value != Color.white)
                 line += $" {color.Value}";
             output.WriteLine(line);
