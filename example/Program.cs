@@ -9,7 +9,7 @@ using UnityEngine.UI;
 /// <summary>
 /// The host's part: registers the prefabs and scenes, loads Menu, and plays the typed commands,
 /// one a line, until the input ends:
-///   click NAME[#N]  its Button, else OnMouseDown (the Nth object of that name; "(Clone)" may be left out)
+///   click NAME[#N]  its Button, else OnMouseDown (the Nth object of that name, as show names it)
 ///   move X Y        the mouse to screen pixels (X, Y), one frame
 ///   press X Y       the left button down there, held through the moves that follow
 ///   wait SECONDS    that much game time
@@ -77,14 +77,14 @@ internal sealed class Host
     }
 
     /// <summary>
-    /// The Nth active object of that name, its "(Clone)" endings left out if need be.
+    /// The Nth active object of that name, "(Clone)" endings left out, as show names it.
     /// </summary>
     public GameObject Find(string name)
     {
         var parts = name.Split('#');
         var index = parts.Length > 1 ? int.Parse(parts[1]) - 1 : 0;
         var found = UnityEngine.Object.FindObjectsOfType<GameObject>()
-            .Where(o => o.name == parts[0] || o.name.Replace("(Clone)", "") == parts[0]).ToArray();
+            .Where(o => Name(o) == parts[0].Replace("(Clone)", "")).ToArray();
         if (index >= found.Length)
             throw new ArgumentException($"no active object {name}");
         return found[index];
@@ -111,6 +111,8 @@ internal sealed class Host
         }
     }
 
+    static string Name(GameObject o) => o.name.Replace("(Clone)", "");
+
     static Vector3 ScreenPosition(GameObject o)
     {
         var position = o.transform.position;
@@ -130,16 +132,21 @@ internal sealed class Host
     void Show()
     {
         output.WriteLine($"scene {SceneManager.GetActiveScene().name}, {Time.time:0.00}s");
-        foreach (var o in UnityEngine.Object.FindObjectsOfType<GameObject>().Where(o => o.name != "Sprite"))
+        var seen = new System.Collections.Generic.Dictionary<string, int>();
+        foreach (var o in UnityEngine.Object.FindObjectsOfType<GameObject>())
         {
-            var line = $"  {o.name} {(Vector2)o.transform.position}";
+            var name = Name(o);
+            seen[name] = seen.TryGetValue(name, out var count) ? count + 1 : 1;
+            if (name == "Sprite")
+                continue;
+            var line = $"  {name}{(seen[name] > 1 ? "#" + seen[name] : "")} {(Vector2)o.transform.position}";
             var text = o.GetComponent<Text>()?.text ?? o.GetComponent<TextMesh>()?.text;
             if (!string.IsNullOrEmpty(text))
                 line += $" \"{text.Replace("\n", " ").Trim()}\"";
             var image = o.GetComponent<Image>();
             var renderer = o.GetComponentInChildren<SpriteRenderer>();
             var sprite = image != null ? image.sprite : renderer?.sprite;
-            if (sprite != null && sprite.name != o.name)
+            if (sprite != null && sprite.name != name)
                 line += $" [{sprite.name}]";
             var color = image != null ? image.color : renderer?.color;
             if (color.HasValue && color.Value != Color.white)

@@ -58,14 +58,6 @@ internal static class Scenes
         Obj("UnitCountLoader", null, 0, 0).AddComponent<UnitCountLoader>().UnitCountTextMesh = Prefabs.Label;
         Obj("BuildingHpLoader", null, 0, 0).AddComponent<BuildingHpLoader>().HpTextMeshPrefab = Prefabs.Label;
 
-        var game = Obj("Game", null, 0, 0).AddComponent<Game>();
-        game.BattleResolver = resolver;
-        game.Gatherings = gatherings;
-        game.PlayerAreas = areas;
-        game.Areas = new[] { new Bounds2D(new Vector2(-1000, -580), new Vector2(0, 540)), new Bounds2D(new Vector2(0, -580), new Vector2(1000, 540)) };
-        game.BuildingAreas = new[] { new Bounds2D(new Vector2(-950, Prefabs.Ground), new Vector2(-150, Prefabs.Upper)), new Bounds2D(new Vector2(150, Prefabs.Ground), new Vector2(950, Prefabs.Upper)) };
-        game.MainBuildingPositions = new[] { new Vector2(-620, Prefabs.Ground), new Vector2(620, Prefabs.Ground) };
-
         var controller = Obj("ControllerCore", null, 0, 0).AddComponent<ControllerCore>();
         controller.Camera = camera.GetComponent<Camera>();
         controller.CameraMove = cameraMove;
@@ -152,6 +144,16 @@ internal static class Scenes
         var updater = update.gameObject.AddComponent<UpdateEpochButton>();
         updater.Button = update;
         updater.LineChooseMenu = lineMenu.gameObject;
+
+        // Game comes last: its Awake builds the main buildings, which start after the scripts that
+        // listen for them.
+        var game = Obj("Game", null, 0, 0).AddComponent<Game>();
+        game.BattleResolver = resolver;
+        game.Gatherings = gatherings;
+        game.PlayerAreas = areas;
+        game.Areas = new[] { new Bounds2D(new Vector2(-1000, -580), new Vector2(0, 540)), new Bounds2D(new Vector2(0, -580), new Vector2(1000, 540)) };
+        game.BuildingAreas = new[] { new Bounds2D(new Vector2(-950, Prefabs.Ground), new Vector2(-150, Prefabs.Upper)), new Bounds2D(new Vector2(150, Prefabs.Ground), new Vector2(950, Prefabs.Upper)) };
+        game.MainBuildingPositions = new[] { new Vector2(-620, Prefabs.Ground), new Vector2(620, Prefabs.Ground) };
 
         if (tutorial)
         {

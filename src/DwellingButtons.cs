@@ -7,19 +7,22 @@ using UnityEngine.SceneManagement;
 
 sealed class DwellingButtons : MonoBehaviour {
     /// <summary>
-    /// Each dwelling announced by OnDwellingStart wires its own handlers onto these shared buttons,
-    /// so listeners pile up per dwelling.
+    /// Each dwelling announced by OnDwellingStart wires its own handlers onto these shared buttons;
+    /// only those of the dwelling that opened the panel act.
     /// </summary>
     public Button StartDwellButton;
     public Button StopDwellButton;
     public Button ExitButton;
     bool calledFromBattle;
+    Dwelling current;
 
     public void Start() {
         // The panel stays hidden until a dwelling's button opens it, and every handler is attached
         // only when a dwelling starts.
         Game.CurrentGame.OnDwellingStart += (Dwelling dwelling) => {
             StartDwellButton.onClick.AddListener(() => {
+                if (dwelling != current)
+                    return;
                 dwelling.StartDwell();
                 StopDwellButton.gameObject.SetActive(true);
                 StartDwellButton.gameObject.SetActive(false);
@@ -30,6 +33,8 @@ sealed class DwellingButtons : MonoBehaviour {
             });
 
             StopDwellButton.onClick.AddListener(() => {
+                if (dwelling != current)
+                    return;
                 dwelling.StopDwell();
                 StartDwellButton.gameObject.SetActive(true);
                 StopDwellButton.gameObject.SetActive(false);
@@ -41,6 +46,7 @@ sealed class DwellingButtons : MonoBehaviour {
                 // Only one menu may be open at a time; clicks are ignored while another menu holds
                 // InMenu.
                 if (!ControllerCore.Current.InMenu) {
+                    current = dwelling;
                     gameObject.SetActive(true);
                     ExitButton.gameObject.SetActive(true);
                     if (dwelling.DwellActive)
