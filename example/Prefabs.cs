@@ -84,7 +84,7 @@ internal static class Prefabs
         dwelling.MaxUnits = (int)(maxUnits * strength);
         dwelling.UnitPrice = price;
         dwelling.DwellDelay = 5f;
-        dwelling.SpawnDelay = 1f;
+        dwelling.SpawnDelay = 1.5f;
         dwelling.enabled = false;
     }
 
@@ -93,7 +93,7 @@ internal static class Prefabs
         farm.Gold = (int)(gold * strength);
         farm.Food = (int)(food * strength);
         farm.WorkerAnim = anim;
-        farm.WorkingTime = 2f;
+        farm.WorkingTime = 1f;
         farm.enabled = false;
     }
 

@@ -79,20 +79,19 @@ internal sealed class Farm : BuildingEffect, IVisiable<Worker>, ISendable, IPath
 
     public void Visit(Worker warrior)
     {
-        // Only one worker works at a time; others arriving while busy are turned away and stay
-        // where they are.
-        if(!empty)
-        {
-            return;
-        }
-
         warrior.gameObject.SetActive(false);
-        empty = false;
         StartCoroutine(Leave(warrior));
     }
 
     private System.Collections.IEnumerator Leave(Worker worker)
     {
+        // Only one worker works at a time; others arriving while busy wait their turn inside.
+        while (!empty)
+        {
+            yield return null;
+        }
+
+        empty = false;
         yield return new UnityEngine.WaitForSeconds(WorkingTime);
      
         worker.gameObject.SetActive(true);
