@@ -72,8 +72,6 @@ internal sealed class BuildingManager : UnityEngine.MonoBehaviour
             UpdateManagerMenu();
         };
 
-        ControllerCore.Current.OnMouseClicked += Close;
-
         // Close unsubscribes itself, so it is subscribed again each time the menu opens.
         ControllerCore.Current.Player.OnBulidingManagerOpen += () =>
         {
