@@ -105,7 +105,8 @@ internal static class Prefabs
         archer.ArrowPrefab = Asset($"Units/{race}Arrow", "Arrow");
         archer.ArrowPrefab.transform.position = new Vector3(10, 10, 0);
         var arrow = archer.ArrowPrefab.AddComponent<Arrow>();
-        arrow.Speed = 200;
+        arrow.Speed = 500;
+        arrow.MinDist = 5;
         arrow.enabled = false;
         Sprite(archer.ArrowPrefab, "Arrow");
         var mage = Unit<Mage>(race + "Mage", "Walk", "Attack", "Idle", "Death");
@@ -122,7 +123,7 @@ internal static class Prefabs
     }
 
     /// <summary>
-    /// A unit with a child sprite whose Animator has four frames per state, named Unit_State_N; the
+    /// A unit with a child sprite whose Animator has eight frames per state, named Unit_State_N; the
     /// unit stats name the attack frames.
     /// </summary>
     static T Unit<T>(string name, params string[] states) where T : Unit
@@ -131,7 +132,7 @@ internal static class Prefabs
         var unit = o.AddComponent<T>();
         var animator = Sprite(o, name + "_Idle_0").gameObject.AddComponent<Animator>();
         foreach (var state in states)
-            animator.AddState(state, Enumerable.Range(0, 4).Select(i => new Sprite($"{name}_{state}_{i}")).ToArray());
+            animator.AddState(state, Enumerable.Range(0, 8).Select(i => new Sprite($"{name}_{state}_{i}")).ToArray());
         return unit;
     }
 

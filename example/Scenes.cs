@@ -6,7 +6,8 @@ using UnityEngine.UI;
 /// <summary>
 /// The scenes that the editor would hold, made in code: Menu, Main and Tutorial, with the objects
 /// that carry the game's scripts and the interface their fields name. Screen positions are pixels
-/// of a 1920x1080 screen; the map runs from x -1000 (you) to 1000 (the computer).
+/// of a 1920x1080 screen; the map runs from x -1000 (you) to 1000 (the computer), the sides'
+/// areas 600 apart.
 /// </summary>
 internal static class Scenes
 {
@@ -151,8 +152,8 @@ internal static class Scenes
         game.BattleResolver = resolver;
         game.Gatherings = gatherings;
         game.PlayerAreas = areas;
-        game.Areas = new[] { new Bounds2D(new Vector2(-1000, -580), new Vector2(0, 540)), new Bounds2D(new Vector2(0, -580), new Vector2(1000, 540)) };
-        game.BuildingAreas = new[] { new Bounds2D(new Vector2(-950, Prefabs.Ground), new Vector2(-150, Prefabs.Upper)), new Bounds2D(new Vector2(150, Prefabs.Ground), new Vector2(950, Prefabs.Upper)) };
+        game.Areas = new[] { new Bounds2D(new Vector2(-1000, -580), new Vector2(-300, 540)), new Bounds2D(new Vector2(300, -580), new Vector2(1000, 540)) };
+        game.BuildingAreas = new[] { new Bounds2D(new Vector2(-950, Prefabs.Ground), new Vector2(-350, Prefabs.Upper)), new Bounds2D(new Vector2(350, Prefabs.Ground), new Vector2(950, Prefabs.Upper)) };
         game.MainBuildingPositions = new[] { new Vector2(-620, Prefabs.Ground), new Vector2(620, Prefabs.Ground) };
 
         if (tutorial)

@@ -63,12 +63,14 @@ internal class Army : IOwnable
 
     public void AddWarrior(Warrior unit)
     {
-        // Replaces the given warrior with a fresh copy from the factory and destroys the original.
+        // Replaces the given warrior with a fresh copy from the factory and destroys the original,
+        // which no longer counts as one of the owner's units.
         var newUnit = UnitFactory.GetUnit(unit.name, Owner, unit.transform.position).GetComponent<Warrior>();
         newUnit.transform.parent = transform;
         newUnit.Army = this;
         warriors.Add(newUnit);
         Destroy(unit.gameObject);
+        Owner.UnitCount--;
     }
 
     public void RemoveWarrior(Warrior unit)

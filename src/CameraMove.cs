@@ -23,7 +23,7 @@ internal sealed class CameraMove : UnityEngine.MonoBehaviour
             return;
         }
         // CachedX set from outside (for example by the placement ghost) becomes the new target.
-        if (transform.position.x != CachedX)
+        if (targetPos != CachedX)
         {
             targetPos = UnityEngine.Mathf.Clamp(CachedX, XBorders.x, XBorders.y);
         }

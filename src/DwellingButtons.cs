@@ -49,10 +49,8 @@ sealed class DwellingButtons : MonoBehaviour {
                     current = dwelling;
                     gameObject.SetActive(true);
                     ExitButton.gameObject.SetActive(true);
-                    if (dwelling.DwellActive)
-                        StartDwellButton.gameObject.SetActive(false);
-                    else
-                        StopDwellButton.gameObject.SetActive(false);
+                    StartDwellButton.gameObject.SetActive(!dwelling.DwellActive);
+                    StopDwellButton.gameObject.SetActive(dwelling.DwellActive);
 
                     ControllerCore.Current.InMenu = true;
                     // Set after the Exit button is shown, so a battle dwelling can hide it again.

@@ -11,11 +11,12 @@ public class EconomyTests
     static Player Me => Game.CurrentGame.Players[0];
 
     /// <summary>
-    /// A Food building at the view's centre, confirmed, the build menu closed.
+    /// A match with one of your buildings placed at x -900, confirmed, the build menu closed.
     /// </summary>
-    internal static Host WithFood(params string[] commands)
+    internal static Host With(string building, params string[] commands)
     {
-        var host = StartMatch("click BuildingButton", "click Food#2", "move 960 300", "click Food#2", "click Food#2", "click Confirm", "press 960 700");
+        var host = StartMatch("click BuildingButton", $"click {building}#2", "move 910 300", "wait 2",
+            $"click {building}#2", $"click {building}#2", "click Confirm", "press 960 700");
         foreach (var command in commands)
             host.Run(command);
         return host;
@@ -106,7 +107,7 @@ public class EconomyTests
     [Fact]
     public void WorkersCarryTheFarmsFoodHomeAgainAndAgain()
     {
-        var host = WithFood("wait 10", "click Food#2", "click FarmAccept");
+        var host = With("Food", "wait 8", "click Food#2", "click FarmAccept");
         Assert.True(host.Find("FarmAccept").activeSelf);
 
         host.Run("click FarmAdd");
