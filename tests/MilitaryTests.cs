@@ -90,4 +90,82 @@ public class MilitaryTests
         host.Run("wait 1");
         Assert.True(army.Position.x > x + 50);
     }
+
+    /// <summary>
+    /// Runs tenths of a second until the condition holds, for at most that many seconds.
+    /// </summary>
+    static bool Until(Host host, float seconds, System.Func<bool> condition)
+    {
+        for (var t = 0f; t < seconds; t += 0.1f)
+        {
+            if (condition())
+                return true;
+            host.Run("wait 0.1");
+        }
+        return condition();
+    }
+
+    [Fact]
+    public void ArmiesInReachFightWithBlowsArrowsAndSpellsUntilOneIsGone()
+    {
+        var host = WithWarriors("click Military#2", "click BattleAccept", "wait 12", "click RallyPoint", "click SetDefault", "click GatheringConfirm");
+        var mine = Object.FindObjectsOfType<Army>().Single(a => a.Owner == Me);
+        // Out of reach while the computer's army comes on; then yours marches to meet it.
+        Assert.True(Until(host, 120, () => Object.FindObjectsOfType<Army>().Any(a => a.Owner != Me && a.Position.x < 200)));
+        Assert.False(mine.Fighting);
+
+        host.Run("click ArmyConfirm");
+        var warrior = mine.Warriors.First();
+        var body = warrior.gameObject;
+        bool arrow = false, spell = false, fought = false;
+        Assert.True(Until(host, 30, () =>
+        {
+            fought |= mine != null && mine.Fighting;
+            arrow |= Object.FindObjectsOfType<Arrow>().Any(a => a.enabled);
+            spell |= Object.FindObjectsOfType<Spell>().Any(s => s.Casted);
+            return warrior == null;
+        }));
+        Assert.Equal((true, true, true), (fought, arrow, spell));
+        Assert.Contains("_Death_", body.GetComponentInChildren<SpriteRenderer>().sprite.name);
+        Assert.True(Until(host, 3.1f, () => body == null));
+        Assert.True(Until(host, 30, () => mine == null));
+    }
+
+    [Fact]
+    public void AttackersMeetDefendersWhoRegroupThenAFallenMainBuildingEndsTheMatch()
+    {
+        var host = WithWarriors("click Military#2", "click BattleAccept", "wait 12");
+        var military = Object.FindObjectsOfType<BattleDwelling>().Single(d => d.Owner == Me);
+        Assert.True(Until(host, 120, () => Me.PlayerArea.Attacked));
+        host.Run("wait 0.1");
+        Assert.Equal(0, Me.ArmyGathering.CurrentUnits);
+        Assert.True(Until(host, 10, () => military.UnitCount == 0));
+        Assert.True(Until(host, 20, () => Object.FindObjectsOfType<TextMesh>().Any(t => t.text.StartsWith("Hp: "))));
+
+        // No building is activated while the area is under attack.
+        Me.Gold += 100;
+        host.Run("click BuildingButton");
+        host.Run("click Food#2");
+        host.Run("move 1110 300");
+        host.Run("click Food#2");
+        host.Run("click Food#2");
+        Assert.True(host.Find("Confirm").activeSelf);
+        host.Run("click Confirm");
+        var food = host.Find("Food#2");
+        Assert.False(food.GetComponent<Building>().enabled);
+        Assert.NotEqual(Color.yellow, food.GetComponentInChildren<SpriteRenderer>().color);
+        host.Run("click DestroyBuilding");
+        host.Run("press 960 700");
+
+        Assert.True(Until(host, 60, () => !Me.PlayerArea.Attacked));
+        Assert.False(Object.FindObjectsOfType<Army>().Single(a => a.Owner == Me).Idle);
+
+        Assert.True(Until(host, 300, () => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "Menu"));
+        host.Run("wait 0.1");
+        Assert.Equal($"Player {Game.Winner.Race} win!", Text(host, "GameOverText"));
+        Assert.Throws<System.ArgumentException>(() => host.Find("SingleGame"));
+        host.Run("click Restart");
+        Assert.Throws<System.ArgumentException>(() => host.Find("GameOverMenu"));
+        Assert.True(host.Find("SingleGame").activeSelf);
+    }
 }

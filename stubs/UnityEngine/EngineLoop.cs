@@ -71,7 +71,8 @@ namespace UnityEngine
             Input.down = Input.held = false;
         }
 
-        static bool Updates(MonoBehaviour mb) => mb.started && mb.enabled && !mb.destroyed && mb.gameObject.IsLive;
+        // A behaviour being destroyed this frame gets no more updates.
+        static bool Updates(MonoBehaviour mb) => mb.started && mb.enabled && !mb.destroyed && !mb.destroyPending && mb.gameObject.IsLive;
 
         static void RunStarts()
         {
