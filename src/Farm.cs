@@ -49,6 +49,8 @@ internal sealed class Farm : BuildingEffect, IVisiable<Worker>, ISendable, IPath
         base.Start();
         mainBuilding = building.Owner.MainBuilding.GetComponent<MainBuilding>();
         owner = main.Owner;
+        // Keeps taking workers from the current main building after it is replaced.
+        owner.OnMainBuildingChanged += newMainBuilding => mainBuilding = newMainBuilding;
         Game.CurrentGame.OnFarmStart?.Invoke(this);
     }
 
