@@ -44,4 +44,85 @@ public class ProgressTests
         host.Run("wait 0.1");
         Assert.Equal(3, Me.UnitCount);
     }
+
+    [Fact]
+    public void ComputerPaysForItsBuildingsThenSendsWorkersAndFightersAndAttacks()
+    {
+        var host = StartMatch();
+        var bot = Game.CurrentGame.Players[1];
+        Assert.Equal((220, 320), (bot.Gold, bot.Food));
+        Assert.Equal(new Vector2(749.6806f, -225.9607f), (Vector2)host.Find("Archery").transform.position);
+        Assert.Equal(6, bot.PlayerArea.Buildings.Count());
+
+        // Its turns, from ten seconds on: the early help, idle workers to the farms, fighters out.
+        host.Run("wait 9.9");
+        var changes = new System.Collections.Generic.List<int>();
+        int gold = bot.Gold, food = bot.Food;
+        bot.OnGoldChanged = v => { changes.Add(v - gold); gold = v; };
+        bot.OnFoodChanged = v => { changes.Add(v - food); food = v; };
+        host.Run("wait 0.2");
+        Assert.Equal(new[] { 15, 60 }, changes.Take(2));
+        host.Run("wait 5");
+        Assert.True(Object.FindObjectsOfType<Farm>().Where(f => f.GetComponent<Building>().Owner == bot).Sum(f => f.CurrentUnits) > 0);
+        Assert.True(bot.ArmyGathering.PotentialUnits > 0);
+
+        // A full rally point becomes an army that marches into your area.
+        for (var t = 0; t < 200 && !Me.PlayerArea.Attacked; t++)
+            host.Run("wait 1");
+        Assert.True(Me.PlayerArea.Attacked);
+    }
+
+    [Fact]
+    public void TutorialHintsComeInOrderEachWaitingForItsAction()
+    {
+        var host = Start("click StartTutorial", "wait 0.1");
+        string Hint() => host.Find("Hint").GetComponent<Image>().sprite.name;
+        var camera = host.Find("Camera").transform;
+        Assert.Equal(("Hint_0", -620f), (Hint(), camera.position.x));
+        host.Run("press 960 500");
+        host.Run("move 700 500");
+        host.Run("wait 1");
+        Assert.Equal(-620f, camera.position.x);
+
+        host.Run("click BuildingButton");
+        Assert.Equal("Hint_1", Hint());
+        host.Run("click Military");
+        Assert.Throws<System.ArgumentException>(() => host.Find("Military#2"));
+        foreach (var command in new[] { "click Food", "move 960 300", "wait 1", "click Food", "click Food", "click Confirm", "press 960 700" })
+            host.Run(command);
+        Assert.Equal("Hint_2", Hint());
+        host.Run("click Food");
+        Assert.Equal("Hint_3", Hint());
+        host.Run("wait 10");
+        host.Run("click FarmAdd");
+        host.Run("click FarmCancel");
+        host.Run("click FarmAccept");
+        Assert.Equal("Hint_3", Hint());
+        host.Run("click FarmAdd");
+        host.Run("click FarmAccept");
+        Assert.Equal("Hint_4", Hint());
+
+        foreach (var command in new[] { "click BuildingButton", "click Military", "move 1200 300", "wait 1", "click Military", "click Military", "click Confirm", "press 960 700" })
+            host.Run(command);
+        Assert.Equal("Hint_5", Hint());
+        host.Run("click Military");
+        host.Run("click BattleAccept");
+        Assert.Equal("Hint_6", Hint());
+        host.Run("wait 5");
+        host.Run("click RallyPoint");
+        Assert.Equal("Hint_6", Hint());
+        host.Run("wait 7");
+        host.Run("click RallyPoint");
+        Assert.Equal(("Hint_7", 0f), (Hint(), Time.timeScale));
+        host.Run("click GatheringExit");
+        Assert.True(host.Find("Matrix").activeInHierarchy);
+        host.Run("click SetDefault");
+        host.Run("click GatheringConfirm");
+        Assert.Equal(("Hint_8", 1f), (Hint(), Time.timeScale));
+
+        host.Run("wait 3.1");
+        Assert.Throws<System.ArgumentException>(() => host.Find("Hint"));
+        Assert.True(host.Find("Bot").activeSelf);
+        Assert.False(ControllerCore.Current.CameraMove.Locked);
+    }
 }
