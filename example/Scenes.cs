@@ -91,14 +91,7 @@ internal static class Scenes
 
         var farmMenu = Obj("FarmMenu", ui, 0, 0).AddComponent<FarmMenu>();
         farmMenu.Menu = Ui("FarmPanel", ui, 960, 600);
-        farmMenu.Health = Txt("FarmHealth", farmMenu.Menu.transform, -200, 100);
-        farmMenu.Food = Txt("FarmFood", farmMenu.Menu.transform, -100, 100);
-        farmMenu.Gold = Txt("FarmGold", farmMenu.Menu.transform, 0, 100);
-        farmMenu.Attack = Txt("FarmAttack", farmMenu.Menu.transform, 100, 100);
-        farmMenu.Armor = Txt("FarmArmor", farmMenu.Menu.transform, 200, 100);
-        farmMenu.MagicArmor = Txt("FarmMagicArmor", farmMenu.Menu.transform, 300, 100);
-        farmMenu.Time = Txt("FarmTime", farmMenu.Menu.transform, 400, 100);
-        farmMenu.UnitImage = Ui("FarmUnitImage", farmMenu.Menu.transform, -300, 100).AddComponent<Image>();
+        (farmMenu.UnitImage, farmMenu.Health, farmMenu.Food, farmMenu.Gold, farmMenu.Attack, farmMenu.Armor, farmMenu.MagicArmor, farmMenu.Time) = Stats("Farm", farmMenu.Menu.transform);
         farmMenu.Add = Btn("FarmAdd", ui, 1060, 520);
         farmMenu.Subtract = Btn("FarmSubtract", ui, 860, 520);
         farmMenu.CountText = Txt("FarmCount", ui, 960, 520);
@@ -107,14 +100,7 @@ internal static class Scenes
 
         var battleMenu = Obj("BattleDwellingMenu", ui, 0, 0).AddComponent<BattleDwellingMenu>();
         battleMenu.Menu = Ui("BattlePanel", ui, 960, 600);
-        battleMenu.Health = Txt("BattleHealth", battleMenu.Menu.transform, -200, 100);
-        battleMenu.Food = Txt("BattleFood", battleMenu.Menu.transform, -100, 100);
-        battleMenu.Gold = Txt("BattleGold", battleMenu.Menu.transform, 0, 100);
-        battleMenu.Attack = Txt("BattleAttack", battleMenu.Menu.transform, 100, 100);
-        battleMenu.Armor = Txt("BattleArmor", battleMenu.Menu.transform, 200, 100);
-        battleMenu.MagicArmor = Txt("BattleMagicArmor", battleMenu.Menu.transform, 300, 100);
-        battleMenu.Time = Txt("BattleTime", battleMenu.Menu.transform, 400, 100);
-        battleMenu.UnitImage = Ui("BattleUnitImage", battleMenu.Menu.transform, -300, 100).AddComponent<Image>();
+        (battleMenu.UnitImage, battleMenu.Health, battleMenu.Food, battleMenu.Gold, battleMenu.Attack, battleMenu.Armor, battleMenu.MagicArmor, battleMenu.Time) = Stats("Battle", battleMenu.Menu.transform);
         battleMenu.Accept = Btn("BattleAccept", ui, 900, 440);
         battleMenu.Cancel = Btn("BattleCancel", ui, 1020, 440);
 
@@ -164,6 +150,17 @@ internal static class Scenes
             steps.Canvas = canvas;
             steps.Bot = bot;
         }
+    }
+
+    /// <summary>
+    /// A unit's picture and stats in a row on a send menu's panel.
+    /// </summary>
+    static (Image, Text, Text, Text, Text, Text, Text, Text) Stats(string menu, Transform panel)
+    {
+        var texts = new[] { "Health", "Food", "Gold", "Attack", "Armor", "MagicArmor", "Time" }
+            .Select((stat, i) => Txt(menu + stat, panel, -200 + 100 * i, 100)).ToArray();
+        var image = Ui(menu + "UnitImage", panel, -300, 100).AddComponent<Image>();
+        return (image, texts[0], texts[1], texts[2], texts[3], texts[4], texts[5], texts[6]);
     }
 
     static ArmyGathering Gathering(string name, float x)

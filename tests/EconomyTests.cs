@@ -13,14 +13,9 @@ public class EconomyTests
     /// <summary>
     /// A match with one of your buildings placed at x -900, confirmed, the build menu closed.
     /// </summary>
-    internal static Host With(string building, params string[] commands)
-    {
-        var host = StartMatch("click BuildingButton", $"click {building}#2", "move 910 300", "wait 2",
-            $"click {building}#2", $"click {building}#2", "click Confirm", "press 960 700");
-        foreach (var command in commands)
-            host.Run(command);
-        return host;
-    }
+    internal static Host With(string building, params string[] commands) =>
+        StartMatch(new[] { "click BuildingButton", $"click {building}#2", "move 910 300", "wait 2",
+            $"click {building}#2", $"click {building}#2", "click Confirm", "press 960 700" }.Concat(commands).ToArray());
 
     [Fact]
     public void BuildMenuHoldsYourBuildingsAndClosesOnAPressAbove()

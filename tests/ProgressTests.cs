@@ -88,8 +88,12 @@ public class ProgressTests
         Assert.Equal("Hint_1", Hint());
         host.Run("click Military");
         Assert.Throws<System.ArgumentException>(() => host.Find("Military#2"));
-        foreach (var command in new[] { "click Food", "move 960 300", "wait 1", "click Food", "click Food", "click Confirm", "press 960 700" })
-            host.Run(command);
+        void Place(string building, int x)
+        {
+            foreach (var command in new[] { $"click {building}", $"move {x} 300", "wait 1", $"click {building}", $"click {building}", "click Confirm", "press 960 700" })
+                host.Run(command);
+        }
+        Place("Food", 960);
         Assert.Equal("Hint_2", Hint());
         host.Run("click Food");
         Assert.Equal("Hint_3", Hint());
@@ -102,8 +106,8 @@ public class ProgressTests
         host.Run("click FarmAccept");
         Assert.Equal("Hint_4", Hint());
 
-        foreach (var command in new[] { "click BuildingButton", "click Military", "move 1200 300", "wait 1", "click Military", "click Military", "click Confirm", "press 960 700" })
-            host.Run(command);
+        host.Run("click BuildingButton");
+        Place("Military", 1200);
         Assert.Equal("Hint_5", Hint());
         host.Run("click Military");
         host.Run("click BattleAccept");

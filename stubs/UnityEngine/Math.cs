@@ -93,7 +93,6 @@ namespace UnityEngine
         public static Color red => new Color(1, 0, 0);
         public static Color green => new Color(0, 1, 0);
         public static Color yellow => new Color(1, 0.92156863f, 0.015686275f);
-        public static Color gray => new Color(0.5f, 0.5f, 0.5f);
 
         /// <summary>Hue, saturation and value in [0, 1] to an opaque colour.</summary>
         public static Color HSVToRGB(float h, float s, float v)
@@ -132,7 +131,6 @@ namespace UnityEngine
         public float xMin => x;
         public float xMax => x + width;
         public float yMin => y;
-        public float yMax => y + height;
         public Vector2 size => new Vector2(width, height);
         public Vector2 center => new Vector2(x + width / 2, y + height / 2);
     }

@@ -12,7 +12,6 @@ namespace UnityEngine.Events
     {
         readonly List<UnityAction> listeners = new List<UnityAction>();
         public void AddListener(UnityAction call) => listeners.Add(call);
-        public void RemoveListener(UnityAction call) => listeners.Remove(call);
         public void RemoveAllListeners() => listeners.Clear();
         /// <summary>Calls a snapshot of the listeners, in the order they were added.</summary>
         public void Invoke()
@@ -40,13 +39,11 @@ namespace UnityEngine.UI
     public sealed class Text : Behaviour
     {
         public string text { get; set; }
-        public Color color { get; set; } = Color.black;
 
         internal override void CopyFrom(Component src, Func<Object, Object> remap)
         {
             base.CopyFrom(src, remap);
             text = ((Text)src).text;
-            color = ((Text)src).color;
         }
     }
 
