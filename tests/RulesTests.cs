@@ -83,4 +83,56 @@ public class RulesTests
         Assert.Equal(new[] { "Orcs/Bronze", "Orcs/Iron" }, next.Select(e => e.Path));
         Assert.Empty(Epoch.GetNextEpoches(next[0]));
     }
+
+    static Unit Unit(string name, Player owner, float x)
+    {
+        var unit = UnitFactory.GetUnit(name, owner, new Vector3(x, 0, 0));
+        EngineLoop.RunFrame();
+        return unit;
+    }
+
+    [Fact]
+    public void ArmourTakesFromEachHitAndAUnitDiesOnce()
+    {
+        MenuAndViewTests.StartMatch();
+        var me = Game.CurrentGame.Players[0];
+        var warrior = Unit("OrcsWarrior", me, 0);
+        Assert.Equal(1, me.UnitCount);
+
+        warrior.GetPhysicsDamage(10);
+        warrior.GetMagicDamage(10);
+        Assert.Equal(120 - 9 - 10, warrior.HP);
+
+        warrior.GetPhysicsDamage(500);
+        warrior.GetPhysicsDamage(500);
+        Assert.Equal(0, me.UnitCount);
+        var body = warrior.gameObject;
+        EngineLoop.RunFrame();
+        Assert.True(warrior == null);
+        Assert.NotNull(body.GetComponent<Death>());
+    }
+
+    [Fact]
+    public void SpellStrikesTheNearestEnemyInRangeOrIsNotCast()
+    {
+        MenuAndViewTests.StartMatch();
+        var players = Game.CurrentGame.Players;
+        var near = Unit("HumanWarrior", players[1], 100);
+        var far = Unit("HumanWarrior", players[1], 60 + 100);
+        Unit("OrcsWarrior", players[0], 50);
+
+        Spell Cast(float range)
+        {
+            var spell = Object.Instantiate(Resources.Load<GameObject>("Spells/OrcsFireball")).GetComponent<Spell>();
+            spell.Owner = players[0];
+            spell.CasterPosition = Vector3.zero;
+            spell.CasterRange = range;
+            spell.Cast();
+            return spell;
+        }
+
+        Assert.False(Cast(90).Casted);
+        Assert.True(Cast(200).Casted);
+        Assert.Equal((130 - 25, 130), (near.HP, far.HP));
+    }
 }
