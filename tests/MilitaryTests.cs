@@ -80,6 +80,7 @@ public class MilitaryTests
         host.Run("click GatheringConfirm");
         var army = Object.FindObjectsOfType<Army>().Single(a => a.Owner == Me);
         Assert.Equal(5, army.Warriors.Count());
+        Assert.Equal(5, Me.UnitCount);
         Assert.Equal(0, Me.ArmyGathering.CurrentUnits);
         Assert.True(army.Idle);
         var y = army.transform.position.y;

@@ -135,4 +135,24 @@ public class RulesTests
         Assert.True(Cast(200).Casted);
         Assert.Equal((130 - 25, 130), (near.HP, far.HP));
     }
+
+    [Fact]
+    public void AFarmServesOneWorkerAtATimeAndTheNextWaitsItsTurn()
+    {
+        EconomyTests.With("Food");
+        var me = Game.CurrentGame.Players[0];
+        var farm = Object.FindObjectsOfType<Farm>().Single(f => f.GetComponent<Building>().Owner == me);
+        var workers = new[] { Unit("OrcsWorker", me, -900), Unit("OrcsWorker", me, -900) }.Cast<Worker>().ToArray();
+        foreach (var worker in workers)
+        {
+            worker.Path = farm.Path;
+            farm.Visit(worker);
+        }
+
+        EngineLoop.RunSeconds(1.1f);
+        Assert.Equal((20, 0), (workers[0].Food, workers[1].Food));
+        Assert.False(workers[1].gameObject.activeSelf);
+        EngineLoop.RunSeconds(1);
+        Assert.Equal(20, workers[1].Food);
+    }
 }
