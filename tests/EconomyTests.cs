@@ -72,9 +72,18 @@ public class EconomyTests
         host.Run("wait 0.1");
         Assert.Equal(Color.green, mine.color);
 
-        // The destroy button removes the ghost; with 50 gold a building button does nothing.
-        host.Run("click DestroyBuilding");
+        // Cancel on the confirmation, and the destroy button, remove the ghost; with 50 gold a
+        // building button does nothing.
+        host.Run("click Mine#2");
+        host.Run("click Mine#2");
+        Assert.Equal(Color.yellow, mine.color);
+        host.Run("click Cancel");
         Assert.True(mine == null);
+        host.Run("click Mine#2");
+        var second = host.Find("Mine#2");
+        Assert.NotNull(second.GetComponent<BuildingObject>());
+        host.Run("click DestroyBuilding");
+        Assert.True(second == null);
         Me.Gold = 50;
         host.Run("click Food#2");
         Assert.True(host.Find("BuildingPanel").activeSelf);
