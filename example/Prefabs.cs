@@ -9,7 +9,7 @@ using UnityEngine.UI;
 /// </summary>
 internal static class Prefabs
 {
-    public static readonly string[] Races = { "Human", "Orcs" };
+    static readonly string[] races = { "Human", "Orcs" };
     /// <summary>
     /// The epochs' folders, as Epoch names them, with how much stronger each one's buildings are.
     /// </summary>
@@ -24,7 +24,7 @@ internal static class Prefabs
 
     public static void Register()
     {
-        foreach (var race in Races)
+        foreach (var race in races)
         {
             foreach (var (epoch, strength) in epochs)
                 RegisterBuildings(race, epoch, strength);

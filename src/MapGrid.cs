@@ -33,9 +33,9 @@ internal sealed class MapGrid
     /// </summary>
     public IEnumerable<LinkedList<Vector2>> Paths => paths;
 
-    public int Width => blocked.GetLength(0);
+    private int Width => blocked.GetLength(0);
 
-    public int Height => blocked.GetLength(1);
+    private int Height => blocked.GetLength(1);
 
     public void ExcludeArea(Bounds2D bounds) => Mark(bounds, 1);
 
