@@ -69,6 +69,7 @@ internal static class Prefabs
         o.transform.position = new Vector3(0, y, 0);
         var building = o.AddComponent<Building>();
         building.StartHP = (int)(400 * strength);
+        building.Width = 100;
         building.LocalUnitRespawn = new Vector3(0, -20, 0);
         building.enabled = false;
         var collider = o.AddComponent<Collider>();

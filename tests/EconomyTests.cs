@@ -84,6 +84,15 @@ public class EconomyTests
         Assert.NotNull(second.GetComponent<BuildingObject>());
         host.Run("click DestroyBuilding");
         Assert.True(second == null);
+
+        // A Food at x -480 leaves the rally point's cell free, so a Military still finds its path.
+        foreach (var command in new[] { "click Food#2", "move 1180 100", "click Food#3", "click Food#3", "click Confirm",
+            "press 960 700", "click BuildingButton", "click Military#2", "move 900 800", "click Military#2",
+            "click Military#2", "click Confirm" })
+            host.Run(command);
+        Assert.Equal(150, Me.Gold);
+        Assert.Equal(-480f, host.Find("Food#4").transform.position.x, 0);
+        Assert.True(host.Find("Military#3").GetComponent<Building>().enabled);
         Me.Gold = 50;
         host.Run("click Food#2");
         Assert.True(host.Find("BuildingPanel").activeSelf);
