@@ -106,7 +106,7 @@ internal class Army : IOwnable
         if (Fighting)
             return;
         if (!idle)
-            transform.position += speed*direction*Vector3.right;
+            transform.position += speed*direction*Time.deltaTime*Vector3.right;
         if (inEnemyArea())
             Break();
     }

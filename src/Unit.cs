@@ -107,7 +107,7 @@ internal abstract class Unit : IOwnable
             return;
 
         var currentPos = current.Value;
-        transform.position += Speed * new Vector3(currentPos.x - transform.position.x, currentPos.y - transform.position.y, 0).normalized;
+        transform.position += Speed * Time.deltaTime * new Vector3(currentPos.x - transform.position.x, currentPos.y - transform.position.y, 0).normalized;
         // Arrival counts within 3 units; the short-circuit means MoveNext only advances once the
         // unit is that close, and reaching the end stops movement and fires OnMovingEnd.
         if (Moving && ((new Vector2(transform.position.x, transform.position.y) - currentPos).magnitude >= 3 || MoveNext != null)) return;

@@ -133,7 +133,7 @@ internal class Warrior : Unit
         if (destination != null)
         {
             var dest = destination.Value;
-            var delta = transform.position + (Vector3)(Speed * (dest - (Vector2)transform.position).normalized);
+            var delta = transform.position + (Vector3)(Speed * Time.deltaTime * (dest - (Vector2)transform.position).normalized);
             transform.position = delta;
             SetDirection(dest.x);
 

@@ -118,6 +118,11 @@ public class ProgressTests
         host.Run("wait 7");
         host.Run("click RallyPoint");
         Assert.Equal(("Hint_7", 0f), (Hint(), Time.timeScale));
+        // The frozen game holds its walkers too.
+        var units = Object.FindObjectsOfType<Unit>();
+        var positions = units.Select(u => u.transform.position).ToArray();
+        host.Run("wait 1");
+        Assert.Equal(positions, units.Select(u => u.transform.position));
         host.Run("click GatheringExit");
         Assert.True(host.Find("Matrix").activeInHierarchy);
         host.Run("click SetDefault");
