@@ -48,15 +48,14 @@ internal class Army : IOwnable
     }
 
     /// <summary>
-    /// The warrior furthest toward the enemy, i.e. the lowest x when moving right, as coded by this
-    /// ordering.
+    /// The warrior furthest toward the enemy, i.e. the highest x when moving right.
     /// </summary>
     public Vector2 Position
     {
         get
         {
             var pos = warriors.Select(w => w.transform.position);
-            var orderedPos = Owner.Direction > 0 ? pos.OrderBy(p => p.x) : pos.OrderByDescending(p => p.x);
+            var orderedPos = Owner.Direction > 0 ? pos.OrderByDescending(p => p.x) : pos.OrderBy(p => p.x);
             return orderedPos.First();
         }
     }

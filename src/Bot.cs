@@ -101,8 +101,8 @@ internal class Bot : UnityEngine.MonoBehaviour
             {
                 newTypes[new IntVector2(x, y)] = unit.Type;
 
-                // Columns run from 0 to Size.x inclusive before wrapping to the next row.
-                if (x != gathering.Size.x)
+                // Columns run from 0 to Size.x - 1 before wrapping to the next row.
+                if (x != gathering.Size.x - 1)
                 {
                     x++;
                 }

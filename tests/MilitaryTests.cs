@@ -137,6 +137,8 @@ public class MilitaryTests
     {
         var host = WithWarriors("click Military#2", "click BattleAccept", "wait 12");
         var military = Object.FindObjectsOfType<BattleDwelling>().Single(d => d.Owner == Me);
+        // A computer army of six: the defenders hold, though a building is hit first.
+        Game.CurrentGame.Players[1].ArmyGathering.MaxUnits = 6;
         Assert.True(Until(host, 120, () => Me.PlayerArea.Attacked));
         host.Run("wait 0.1");
         Assert.Equal(0, Me.ArmyGathering.CurrentUnits);

@@ -66,7 +66,16 @@ public class ProgressTests
         Assert.True(Object.FindObjectsOfType<Farm>().Where(f => f.GetComponent<Building>().Owner == bot).Sum(f => f.CurrentUnits) > 0);
         Assert.True(bot.ArmyGathering.PotentialUnits > 0);
 
-        // A full rally point becomes an army that marches into your area.
+        // A full rally point becomes an army, its rows no wider than the rally point's grid, that
+        // marches into your area, led by its front warrior.
+        Army army = null;
+        for (var t = 0; t < 200 && army == null; t++)
+        {
+            host.Run("wait 1");
+            army = Object.FindObjectsOfType<Army>().SingleOrDefault(a => a.Owner == bot);
+        }
+        Assert.Equal(bot.ArmyGathering.Size.x, army.Warriors.Select(w => w.transform.localPosition.x).Distinct().Count());
+        Assert.Equal(army.Warriors.Min(w => w.transform.position.x), army.Position.x);
         for (var t = 0; t < 200 && !Me.PlayerArea.Attacked; t++)
             host.Run("wait 1");
         Assert.True(Me.PlayerArea.Attacked);
