@@ -99,9 +99,9 @@ internal class ArmyGathering : IOwnable, IVisiable<Warrior>
             army.AddWarrior(warrior);
             warrior.Army = army;
         }
-        // Every warrior still expected here stops counting as potential; the remaining count is
-        // rebuilt from the leftovers.
-        PotentialUnits -= CurrentUnits;
+        // The warriors sent stop counting as potential; the remaining count is rebuilt from the
+        // leftovers.
+        PotentialUnits -= positions.Count;
         CurrentUnits = 0;
         foreach (var p in warriors)
             CurrentUnits += p.Value.Count;
@@ -114,12 +114,13 @@ internal class ArmyGathering : IOwnable, IVisiable<Warrior>
     }
 
     /// <summary>
-    /// All warriors go to the area, but their sets here are not cleared.
+    /// All warriors go to the area and leave their sets here.
     /// </summary>
     public void Defend(PlayerArea area)
     {
         foreach (var warrior in Warriors)
             warrior.DefendArea = area;
+        warriors.Clear();
         TypeCount = new Dictionary<UnitType, int>();
         PotentialUnits -= CurrentUnits;
         CurrentUnits = 0;

@@ -142,6 +142,7 @@ public class MilitaryTests
         Assert.True(Until(host, 120, () => Me.PlayerArea.Attacked));
         host.Run("wait 0.1");
         Assert.Equal(0, Me.ArmyGathering.CurrentUnits);
+        Assert.Empty(Me.ArmyGathering.Warriors);
         Assert.True(Until(host, 10, () => military.UnitCount == 0));
         Assert.True(Until(host, 20, () => Object.FindObjectsOfType<TextMesh>().Any(t => t.text.StartsWith("Hp: "))));
 
