@@ -67,8 +67,11 @@ internal class ArmyGatheringMenu : MonoBehaviour
             ControllerCore.Current.Camera.GetComponent<CameraMove>().CachedX = newPosition.x;
 
 
-            // Works on a copy so placing units does not change gathering.TypeCount.
+            // Works on a copy so placing units does not change gathering.TypeCount; saved cells
+            // keep their units, so only the rest are left to place.
             UnitCountInGathering = new Dictionary<UnitType, int>(gathering.TypeCount);
+            foreach (var type in unitMatrix.Values)
+                UnitCountInGathering[type] = UnitCountInGathering.GetValueOrDefault(type) - 1;
 
             gameObject.SetActive(true);
 
@@ -127,12 +130,13 @@ internal class ArmyGatheringMenu : MonoBehaviour
                 while (UnitCountInGathering[unitType] > 0)
                 {
                     var coord = new IntVector2(x, y);
-                    if (unitMatrix.ContainsKey(coord)) unitMatrix[coord] = unitType;
-                    else unitMatrix.Add(coord, unitType);
+                    // A unit placed here before goes back to the pool, and the cell's icon is reused.
+                    if (unitMatrix.ContainsKey(coord)) UnitCountInGathering[unitMatrix[coord]]++;
+                    unitMatrix[coord] = unitType;
 
                     var cell = Matrix.GetChild(y * gathering.Size.x + x);
-                    var obj = ObjectFactory.Get(cell, 0f, 0f, string.Empty);
-                    var image = obj.AddComponent<Image>();
+                    var image = cell.childCount > 0 ? cell.GetChild(0).GetComponent<Image>()
+                        : ObjectFactory.Get(cell, 0f, 0f, string.Empty).AddComponent<Image>();
                     image.sprite = UnitTypePanel.IconImage[unitType];
 
                     UnitCountInGathering[unitType]--;
@@ -197,8 +201,8 @@ internal class ArmyGatheringMenu : MonoBehaviour
             if(UnitCountInGathering != null)
             {
                 // Null while the menu has been cleared, so new units are only counted while it is
-                // open.
-                UnitCountInGathering[unit]++;
+                // open or saved; a type not yet in the menu starts at one.
+                UnitCountInGathering[unit] = UnitCountInGathering.GetValueOrDefault(unit) + 1;
             }
             OnUnitCountChange?.Invoke(UnitCountInGathering);
         });

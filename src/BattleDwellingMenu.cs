@@ -26,8 +26,8 @@ sealed class BattleDwellingMenu : UnitSendMenu<BattleDwelling>
 
     protected override void OnOpen()
     {
-        // Each OnOpen call adds another subscriber.
-        ControllerCore.Current.Player.OnBattleDwellingOpen += (battleDwelling) =>
+        // Each OnOpen call replaces the subscriber, so only one runs.
+        ControllerCore.Current.Player.OnBattleDwellingOpen = (battleDwelling) =>
         {
             UnitFactory.UnitAttributes attributes = UnitFactory.GetUnitAttributes(battleDwelling.UnitName);
 

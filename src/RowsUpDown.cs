@@ -10,9 +10,9 @@ sealed class RowsUpDown : MonoBehaviour {
     public Button RowDown;
     private Army currentArmy;
     /// <summary>
-    /// One row is a tenth of the screen height, read once when the object is created.
+    /// One row is a tenth of the screen height, read when a row moves.
     /// </summary>
-    readonly float ScreenDelta = Screen.height / 10f;
+    float ScreenDelta => Screen.height / 10f;
 
     /// <summary> Make RowUpDown menu visible. </summary>
     public void Activate(Army army) {

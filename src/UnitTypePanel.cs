@@ -31,9 +31,8 @@ internal class UnitTypePanel : MonoBehaviour
         }
         uiText.text = builder.ToString();
 
-        // A new listener is added on every Load and never removed, so listeners pile up across
-        // openings.
-        gatheringMenu.OnUnitCountChange += new ArmyGatheringMenu.VoidHandler(unitCount =>
+        // Each Load replaces the listener, so listeners don't pile up across openings.
+        gatheringMenu.OnUnitCountChange = new ArmyGatheringMenu.VoidHandler(unitCount =>
         {
             StringBuilder countBuilder = new StringBuilder();
             foreach(var pair in unitCount)

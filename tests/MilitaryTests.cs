@@ -68,20 +68,30 @@ public class MilitaryTests
         host.Run("click GatheringConfirm");
         Assert.True(host.Find("Matrix").activeInHierarchy);
 
-        // Set default fills the right column; saved, the cells stay over Exit.
+        // Set default fills the right column, over an icon placed there by hand; saved, the cells
+        // and what is left to place stay over Exit.
+        host.Run("click Military#3");
+        host.Run("move 1085 120");
+        host.Run("click Military#4");
         host.Run("click SetDefault");
         Assert.Equal(new[] { 5, 10, 15, 20, 25 }.Select(i => 1), new[] { 5, 10, 15, 20, 25 }.Select(i => host.Find($"Cell#{i}").transform.childCount));
+        Assert.Equal("Military: 0", Text(host, "UnitTypeCount").Trim());
         host.Run("click Save");
         host.Run("click GatheringExit");
         Assert.False(ControllerCore.Current.InMenu);
         host.Run("click RallyPoint");
         Assert.Equal(1, host.Find("Cell#5").transform.childCount);
+        Assert.Equal("Military: 0", Text(host, "UnitTypeCount").Trim());
+
+        // A fighter of a type not yet counted joins while the menu is open.
+        Me.ArmyGathering.Visit(UnitFactory.GetUnit("OrcsArcher", Me, Me.ArmyGathering.transform.position).GetComponent<Warrior>());
+        Assert.Equal("Military: 0\nArcher: 1", Text(host, "UnitTypeCount").Trim());
 
         host.Run("click GatheringConfirm");
         var army = Object.FindObjectsOfType<Army>().Single(a => a.Owner == Me);
         Assert.Equal(5, army.Warriors.Count());
-        Assert.Equal(5, Me.UnitCount);
-        Assert.Equal(0, Me.ArmyGathering.CurrentUnits);
+        Assert.Equal(6, Me.UnitCount);
+        Assert.Equal(1, Me.ArmyGathering.CurrentUnits);
         Assert.True(army.Idle);
         var y = army.transform.position.y;
         host.Run("click RowUp");
