@@ -19,21 +19,22 @@ internal sealed class Building : IOwnable
         get => buildingHp;
         protected set
         {
-            // HP never goes below zero, so death fires once the value reaches zero.
+            // HP never goes below zero, so death fires once, when the value first reaches zero.
+            var wasAlive = buildingHp > 0;
             buildingHp = System.Math.Max(0, value);
             OnHPChanged?.Invoke(buildingHp);
 
-            if(buildingHp == 0)
-            {
-                OnDeath();
-            }
-
             // The first change away from StartHP raises the HP display event once; textCreated
-            // stops it repeating.
+            // stops it repeating. It comes before death, so a label made by a killing hit goes too.
             if(!textCreated && StartHP != buildingHp)
             {
                 Game.CurrentGame.Players[OwnerID].OnBuildingHpChange?.Invoke(this);
                 textCreated = true;
+            }
+
+            if(wasAlive && buildingHp == 0)
+            {
+                OnDeath();
             }
         }
     }
@@ -80,7 +81,7 @@ internal sealed class Building : IOwnable
     {
         OnBuildingDeath?.Invoke();
         Owner.PlayerArea.RemoveBuilding(this);
-        Owner.Grid.ExcludeArea(Bounds);
+        Owner.Grid.IncludeArea(Bounds);
         UnityEngine.Object.Destroy(gameObject);
 
         // Losing the main building ends the game in favour of the enemy.

@@ -20,8 +20,7 @@ sealed class BuildingHpLoader : MonoBehaviour
             };
             building.OnBuildingDeath += () =>
             {
-                // Destroys only the TextMesh component, not the label GameObject.
-                Destroy(buildingHpText);
+                Destroy(buildingHpText.gameObject);
             };
         };
     }

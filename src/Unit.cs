@@ -153,15 +153,15 @@ internal abstract class Unit : IOwnable
 
     /// <summary>
     /// Armour is subtracted flatly, e.g. 10 damage against armour 3 removes 7 HP; damage below
-    /// armour adds HP.
+    /// armour removes nothing.
     /// </summary>
     public override void GetMagicDamage(int damage)
     {
-        this.HP -= damage - unitInfo.MagicArmor;
+        this.HP -= Mathf.Max(0, damage - MagicArmor);
     }
 
     public override void GetPhysicsDamage(int damage)
     {
-        this.HP -= damage - unitInfo.PhysicsArmor;
+        this.HP -= Mathf.Max(0, damage - PhysicsArmor);
     }
 }

@@ -15,7 +15,7 @@ sealed class UnitCountLoader : MonoBehaviour {
             // The maximum is read on every update, so the label shows the current MaxUnits.
             dwelling.OnUnitCountChanged += (val) =>
                 dwellingTextMesh.text = $"Units: {val}/{dwelling.MaxUnits}";
-            dwelling.GetComponent<Building>().OnBuildingDeath += () => Destroy(dwellingTextMesh);
+            dwelling.GetComponent<Building>().OnBuildingDeath += () => Destroy(dwellingTextMesh.gameObject);
         };
 
         foreach (var player in Game.CurrentGame.Players) {

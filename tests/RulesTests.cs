@@ -110,6 +110,26 @@ public class RulesTests
         EngineLoop.RunFrame();
         Assert.True(warrior == null);
         Assert.NotNull(body.GetComponent<Death>());
+
+        // A hit below the armour takes nothing and adds nothing.
+        var mage = Unit("OrcsMage", me, 0);
+        mage.GetMagicDamage(1);
+        Assert.Equal(70, mage.HP);
+    }
+
+    [Fact]
+    public void AFallenBuildingFreesItsCells()
+    {
+        EconomyTests.With("Military");
+        var me = Game.CurrentGame.Players[0];
+        var building = Object.FindObjectsOfType<Building>().Single(b => b.Owner == me && b.GetComponent<BattleDwelling>() != null);
+        var cell = me.Grid.Cell((building.Bounds.Min + building.Bounds.Max) / 2);
+        Assert.False(me.Grid.IsFree(cell));
+
+        building.GetPhysicsDamage(building.HP);
+        EngineLoop.RunFrame();
+        Assert.True(building == null);
+        Assert.True(me.Grid.IsFree(cell));
     }
 
     [Fact]
