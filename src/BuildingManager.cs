@@ -10,9 +10,9 @@ internal sealed class BuildingManager : UnityEngine.MonoBehaviour
     public UnityEngine.GameObject BuildingButton;
 
     /// <summary>
-    /// Building is allowed only with more than 50 gold; the placement itself charges 50.
+    /// Building is allowed only with more than the price in gold; the placement itself charges it.
     /// </summary>
-    public System.Func<string, bool> AllowToBuild = s => ControllerCore.Current.Player.Gold > 50;
+    public System.Func<string, bool> AllowToBuild = s => ControllerCore.Current.Player.Gold > BuildingsPrice.Price;
 
     private float maxHeight;
 

@@ -147,8 +147,8 @@ internal sealed class BuildingObject : UnityEngine.MonoBehaviour
         }
 
         spriteRenderer.color = UnityEngine.Color.white;
-        // Placement costs a fixed 50 gold, matching the AllowToBuild threshold.
-        ControllerCore.Current.Player.Gold -= 50;
+        // Placement costs the fixed building price, matching the AllowToBuild threshold.
+        ControllerCore.Current.Player.Gold -= BuildingsPrice.Price;
 
         // Removing the Rigidbody and this script leaves a plain, active building.
         UnityEngine.Object.Destroy(rb);
