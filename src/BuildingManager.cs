@@ -97,8 +97,8 @@ internal sealed class BuildingManager : UnityEngine.MonoBehaviour
         o.name = building.name;
         // New buildings spawn at the horizontal centre of the view, keeping the prefab's own
         // height.
-        var size = ControllerCore.Current.Camera.ScreenToWorldPoint(new UnityEngine.Vector2(UnityEngine.Screen.width / 2, UnityEngine.Screen.height / 2));
-        o.transform.position = new UnityEngine.Vector2(size.x, building.transform.position.y);
+        var center = ControllerCore.Current.Camera.ScreenToWorldPoint(new UnityEngine.Vector2(UnityEngine.Screen.width / 2, UnityEngine.Screen.height / 2));
+        o.transform.position = new UnityEngine.Vector2(center.x, building.transform.position.y);
         currentBuildingObject = o.AddComponent<BuildingObject>();
 
         currentBuildingObject.Click += () => 

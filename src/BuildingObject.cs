@@ -120,14 +120,14 @@ internal sealed class BuildingObject : UnityEngine.MonoBehaviour
         }
     }
 
-    private bool stub = false;
+    private bool firstClickSkipped = false;
 
     private void OnMouseDown()
     {
         // The first click, the one that created the ghost, is ignored.
-        if(!stub)
+        if(!firstClickSkipped)
         {
-            stub = true;
+            firstClickSkipped = true;
             return;
         }
 

@@ -79,10 +79,10 @@ internal sealed class Farm : BuildingEffect, IVisiable<Worker>, ISendable, IPath
         }
     }
 
-    public void Visit(Worker warrior)
+    public void Visit(Worker worker)
     {
-        warrior.gameObject.SetActive(false);
-        StartCoroutine(Leave(warrior));
+        worker.gameObject.SetActive(false);
+        StartCoroutine(Leave(worker));
     }
 
     private System.Collections.IEnumerator Leave(Worker worker)

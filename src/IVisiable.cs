@@ -3,5 +3,5 @@
 /// </summary>
 internal interface IVisiable<in T>
 {
-    void Visit(T warrior);
+    void Visit(T visitor);
 }

@@ -17,19 +17,19 @@ internal sealed class MainBuilding : Dwelling, IVisiable<Worker>
 
     private bool empty = true;
 
-    public void Visit(Worker warrior)
+    public void Visit(Worker worker)
     {
         if (!empty)
         {
             return;
         }
 
-        warrior.gameObject.SetActive(false);
-        StartCoroutine(Leave(warrior));
+        worker.gameObject.SetActive(false);
+        StartCoroutine(Leave(worker));
 
         // The path is reversed right away, before the drop-off delay ends, so the worker later
         // heads back out to the farm.
-        warrior.ReversePath();
+        worker.ReversePath();
     }
 
     private System.Collections.IEnumerator Leave(Worker worker)

@@ -45,12 +45,12 @@ sealed class UnitCountLoader : MonoBehaviour {
     /// "Units: current/max".
     /// </summary>
     TextMesh LoadTextMesh(Transform parent, GameObject gameObject, int currentUnits, int maxUnits) {
-        var textMesh = Instantiate(UnitCountTextMesh);
-        textMesh.transform.SetParent(parent);
-        textMesh.transform.position = new Vector2(gameObject.transform.position.x, gameObject.transform.position.y);
+        var label = Instantiate(UnitCountTextMesh);
+        label.transform.SetParent(parent);
+        label.transform.position = new Vector2(gameObject.transform.position.x, gameObject.transform.position.y);
 
-        var dwellingTextMesh = textMesh.GetComponent<TextMesh>();
-        dwellingTextMesh.text = $"Units: {currentUnits}/{maxUnits}";
-        return dwellingTextMesh;
+        var textMesh = label.GetComponent<TextMesh>();
+        textMesh.text = $"Units: {currentUnits}/{maxUnits}";
+        return textMesh;
     }
 }

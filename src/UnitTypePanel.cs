@@ -11,7 +11,7 @@ internal class UnitTypePanel : MonoBehaviour
     private HashSet<GameObject> iconPrefabs = new HashSet<GameObject>();
     public Dictionary<UnitType, Sprite> IconImage = new Dictionary<UnitType, Sprite>();
     private UnitTypeIcon currentUnitTypeIcon;
-    public delegate void SetHandeler(UnitTypeIcon itemPosition);
+    public delegate void SetHandeler(UnitTypeIcon unitIcon);
     public SetHandeler OnItemSet;
     public Transform MatrixTransfrom;
 
