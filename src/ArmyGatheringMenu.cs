@@ -151,11 +151,11 @@ internal class ArmyGatheringMenu : MonoBehaviour
             }
         });
 
-        UnitTypePanel.OnItemSet += new UnitTypePanel.SetHandeler(unitIcon =>
+        UnitTypePanel.OnItemSet += unitIcon =>
         {
             Transform firstTransformCell = Matrix.GetChild(0);
             Rect rectCell = Cell.GetComponent<RectTransform>().rect;
-            lowerLeftAngel = new Vector3(firstTransformCell.transform.position.x - rectCell.width / 2, firstTransformCell.transform.position.y - rectCell.height / 2, firstTransformCell.transform.position.z); //Getting localPosition of lower left angel of matrix
+            lowerLeftAngel = new Vector3(firstTransformCell.position.x - rectCell.width / 2, firstTransformCell.position.y - rectCell.height / 2, firstTransformCell.position.z); //Getting localPosition of lower left angel of matrix
 
             Vector3 pos = unitIcon.transform.position;
             // Converts the icon's screen position into a cell index, counting from the grid's
@@ -194,9 +194,9 @@ internal class ArmyGatheringMenu : MonoBehaviour
                 var image = obj.AddComponent<Image>();
                 image.sprite = unitIcon.GetComponent<Image>().sprite;
             }
-        });
+        };
 
-        gathering.OnUnitCountAdding += new ArmyGathering.UnitCountChange((UnitType unit) =>
+        gathering.OnUnitCountAdding += (UnitType unit) =>
         {
             if(UnitCountInGathering != null)
             {
@@ -205,7 +205,7 @@ internal class ArmyGatheringMenu : MonoBehaviour
                 UnitCountInGathering[unit] = UnitCountInGathering.GetValueOrDefault(unit) + 1;
             }
             OnUnitCountChange?.Invoke(UnitCountInGathering);
-        });
+        };
         gameObject.SetActive(false);
     }
 

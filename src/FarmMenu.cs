@@ -49,8 +49,7 @@ sealed class FarmMenu : UnitSendMenu<Farm> {
         // itself.
         ControllerCore.Current.Player.OnFarmSendOpen += (farm) => {
             var mainBuilding = farm.GetComponent<Building>().Owner.MainBuilding.GetComponent<MainBuilding>();
-            var unitType = mainBuilding.UnitName;
-            var attributes = UnitFactory.GetUnitAttributes(unitType);
+            var attributes = UnitFactory.GetUnitAttributes(mainBuilding.UnitName);
             var info = attributes.Info;
 
             Gold.text = $"{mainBuilding.UnitPrice}";

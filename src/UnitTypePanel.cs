@@ -27,12 +27,12 @@ internal class UnitTypePanel : MonoBehaviour
         StringBuilder builder = new StringBuilder();
         foreach (var pair in gatheringMenu.UnitCountInGathering)
         {
-            builder.Append($"{pair.Key.ToString()}: {pair.Value.ToString()}\n");
+            builder.Append($"{pair.Key}: {pair.Value}\n");
         }
         uiText.text = builder.ToString();
 
         // Each Load replaces the listener, so listeners don't pile up across openings.
-        gatheringMenu.OnUnitCountChange = new ArmyGatheringMenu.VoidHandler(unitCount =>
+        gatheringMenu.OnUnitCountChange = unitCount =>
         {
             StringBuilder countBuilder = new StringBuilder();
             foreach(var pair in unitCount)
@@ -40,7 +40,7 @@ internal class UnitTypePanel : MonoBehaviour
                 countBuilder.Append($"{pair.Key}: {pair.Value}\n");
             }
             uiText.text = countBuilder.ToString();
-        });
+        };
     }
 
     public void Close()

@@ -133,8 +133,7 @@ internal class Warrior : Unit
         if (destination != null)
         {
             var dest = destination.Value;
-            var delta = transform.position + (Vector3)(Speed * Time.deltaTime * (dest - (Vector2)transform.position).normalized);
-            transform.position = delta;
+            transform.position += (Vector3)(Speed * Time.deltaTime * (dest - (Vector2)transform.position).normalized);
             SetDirection(dest.x);
 
             // Stops within stopRadius, which is 3 until an army sets it to the unit's range.
