@@ -217,7 +217,7 @@ internal class ArmyGatheringMenu : MonoBehaviour
         ControllerCore.Current.InMenu = false;
         UnitTypePanel.Close();
 
-        // Closing without Save clears all cells (translated from the original Russian).
+        // Closing without Save clears all cells.
         if (!saveClicked) // Если пользователь ушел, не нажав на кнопку Save, все клетки очистятся.
             ClearCells();
     }

@@ -4,7 +4,8 @@ using Xunit;
 using static MenuAndViewTests;
 
 /// <summary>
-/// Jobs 4 to 7 as a player does them in the Main scene, with the mistakes their code refuses.
+/// Building, training and workers as a player does them in the Main scene, with the mistakes their
+/// code refuses.
 /// </summary>
 public class EconomyTests
 {

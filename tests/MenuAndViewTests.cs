@@ -5,7 +5,8 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// Jobs 1, 3 and 13 as a player does them: typed commands to the host, from its start.
+/// The main menu, the player's state and the camera as a player uses them: typed commands to the
+/// host, from its start.
 /// </summary>
 public class MenuAndViewTests
 {

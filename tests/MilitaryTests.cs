@@ -5,7 +5,8 @@ using Xunit;
 using static EconomyTests;
 
 /// <summary>
-/// Jobs 8 to 11 and 2 as a player does them in the Main scene, with the mistakes their code refuses.
+/// Fighters, the formation, battle, attack and defence, and the game's end as a player meets them in
+/// the Main scene, with the mistakes their code refuses.
 /// </summary>
 public class MilitaryTests
 {

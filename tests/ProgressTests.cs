@@ -6,7 +6,7 @@ using static EconomyTests;
 using static MenuAndViewTests;
 
 /// <summary>
-/// Jobs 12, 14 and 15: the epoch upgrade, the computer opponent and the tutorial.
+/// The epoch upgrade, the computer opponent and the tutorial.
 /// </summary>
 public class ProgressTests
 {

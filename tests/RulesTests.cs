@@ -5,7 +5,7 @@ using Xunit;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>
-/// The rules the jobs rest on, below the scenes: the grid's pathfinder and the player's values.
+/// The rules the game rests on, below the scenes: the grid's pathfinder and the player's values.
 /// </summary>
 public class RulesTests
 {
