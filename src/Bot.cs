@@ -41,22 +41,22 @@ internal class Bot : UnityEngine.MonoBehaviour
             new BuildingCreate($"{path}/Mine", MinePos, player)
         };
 
-        // Only buildings carrying a Dwelling or Farm component are tracked; the Military one is
-        // placed but not driven by the loop.
+        // Each building is tracked by what it carries: a BattleDwelling (the three barracks) or a
+        // Farm (Food and Mine).
         buildings.ForEach(c =>
         {
-            var _building = c.Create();
-            var component = _building.GetComponent<BattleDwelling>();
+            var building = c.Create();
+            var dwelling = building.GetComponent<BattleDwelling>();
 
-            if (component != null)
+            if (dwelling != null)
             {
-                dwellings.Add(component);
+                dwellings.Add(dwelling);
             }
-            var farmComponent = _building.GetComponent<Farm>();
+            var farm = building.GetComponent<Farm>();
 
-            if (farmComponent != null)
+            if (farm != null)
             {
-                farms.Add(farmComponent);
+                farms.Add(farm);
             }
         });
 
