@@ -26,7 +26,7 @@ sealed class Archer : Warrior {
                 ArrowPrefab.transform.position.z);
 
         SetDirection(Target.transform.position.x);
-        // Gives -1 or 1, or 0 when the x values are equal, which would zero the arrow scale.
+        // Gives -1 or 1; 1 when the x values are equal, so the arrow scale is never zero.
         direction = Mathf.Sign(Target.transform.position.x - transform.position.x);
         arrowObject.transform.localScale
             = new Vector3(

@@ -116,7 +116,7 @@ internal class ArmyGatheringMenu : MonoBehaviour
 
         SaveButton.onClick.AddListener(() => saveClicked = true);
 
-        // Fills cells from the rightmost column, top-down by y, in the order Military, Archer,
+        // Fills cells from the rightmost column, bottom-up by y, in the order Military, Archer,
         // Mage. Example: with Size.y = 3, the fourth unit goes to (Size.x - 2, 0).
         SetDefaultButton.onClick.AddListener(() =>
         {
@@ -124,8 +124,8 @@ internal class ArmyGatheringMenu : MonoBehaviour
             int y = 0;
             foreach (var unitType in unitPriority)
             {
-                // Fails if UnitCountInGathering is null, which it is after Clear or after closing
-                // without Save.
+                // Fails if UnitCountInGathering is null, which it is from closing without Save to the
+                // next opening.
                 if (!UnitCountInGathering.ContainsKey(unitType)) continue;
                 while (UnitCountInGathering[unitType] > 0)
                 {
