@@ -65,7 +65,7 @@ internal class Warrior : Unit
                 return;
             target = value;
             if (value != null)
-                destination = (Vector2)value.transform.position;
+                destination = value.transform.position;
         }
     }
 
