@@ -200,11 +200,11 @@ internal class ArmyGatheringMenu : MonoBehaviour
         {
             if(UnitCountInGathering != null)
             {
-                // Null while the menu has been cleared, so new units are only counted while it is
-                // open or saved; a type not yet in the menu starts at one.
+                // Null while the menu has been cleared, so new units are only counted and shown
+                // while it is open or saved; a type not yet in the menu starts at one.
                 UnitCountInGathering[unit] = UnitCountInGathering.GetValueOrDefault(unit) + 1;
+                OnUnitCountChange?.Invoke(UnitCountInGathering);
             }
-            OnUnitCountChange?.Invoke(UnitCountInGathering);
         };
         gameObject.SetActive(false);
     }
