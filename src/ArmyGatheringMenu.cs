@@ -87,6 +87,8 @@ internal class ArmyGatheringMenu : MonoBehaviour
             if (unitMatrix.Count < gathering.MinSend) return;
             
             var army = gathering.Regath(unitMatrix);
+            // The cells' fighters have left in the army, so Close clears the cells even after Save.
+            saveClicked = false;
 
             // Lifts LockedExit just long enough for Close to run, then restores it.
             var isLock = ControllerCore.Current.LockedExit;
@@ -205,6 +207,11 @@ internal class ArmyGatheringMenu : MonoBehaviour
                 UnitCountInGathering[unit] = UnitCountInGathering.GetValueOrDefault(unit) + 1;
                 OnUnitCountChange?.Invoke(UnitCountInGathering);
             }
+        };
+        // Fighters sent to defend leave the rally point, and the cells saved for them go too.
+        gathering.OnUnitsCountChange += () =>
+        {
+            if (gathering.CurrentUnits == 0 && !gameObject.activeSelf) ClearCells();
         };
         gameObject.SetActive(false);
     }

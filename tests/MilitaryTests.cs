@@ -88,6 +88,7 @@ public class MilitaryTests
         Me.ArmyGathering.Visit(UnitFactory.GetUnit("OrcsArcher", Me, Me.ArmyGathering.transform.position).GetComponent<Warrior>());
         Assert.Equal("Military: 0\nArcher: 1", Text(host, "UnitTypeCount").Trim());
 
+        host.Run("click Save");
         host.Run("click GatheringConfirm");
         var army = Object.FindObjectsOfType<Army>().Single(a => a.Owner == Me);
         Assert.Equal(5, army.Warriors.Count());
@@ -101,6 +102,13 @@ public class MilitaryTests
         var x = army.Position.x;
         host.Run("wait 1");
         Assert.True(army.Position.x > x + 50);
+
+        // The saved cells left with that army: the fighter left behind forms the next one.
+        host.Run("click RallyPoint");
+        Assert.Equal("Military: 0\nArcher: 1", Text(host, "UnitTypeCount").Trim());
+        host.Run("click SetDefault");
+        host.Run("click GatheringConfirm");
+        Assert.Single(Object.FindObjectsOfType<Army>().Single(a => a.Owner == Me && a != army).Warriors);
     }
 
     /// <summary>
